@@ -221,7 +221,7 @@ public class DataManager : MonoBehaviour
 		if (currentUpload != null && currentUpload.Indicator != null) {
 			// The callback reports progress as a fraction 0 to 1; the indicator takes a
 			// percentage, so 0.42 becomes 42.
-			currentUpload.Indicator.Progress (done * 100f);
+			currentUpload.Indicator.Progress (done * 100f, true);
 		}
 	}
 

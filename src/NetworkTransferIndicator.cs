@@ -12,7 +12,7 @@ public class NetworkTransferIndicator : MonoBehaviour
 
     public void Progress(float percentDone, bool isUpload)
     {
-        
+        target.fillAmount = percentDone / 100;
     }
 
     public void Done()

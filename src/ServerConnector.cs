@@ -286,9 +286,9 @@ public class ServerConnector : MonoBehaviour
 {
 	private static ServerConnector instance;
 
-	private static readonly string BASE_URL = "http://203.0.113.1/";
+	private static readonly string BASE_URL = Environment.GetEnvironmentVariable("SERVER_URL") ?? "http://203.0.113.1/";
 
-	public static readonly string BASE_URL_FILE="http://203.0.113.2:8080/";
+	public static readonly string BASE_URL_FILE=Environment.GetEnvironmentVariable("FILE_SERVER_URL") ?? "http://203.0.113.2:8080/";
 
 	public static readonly string FILE_UPLOAD_URL = BASE_URL + "video";
 	
@@ -607,7 +607,10 @@ public class ServerConnector : MonoBehaviour
 					url = url + WWW.EscapeURL(field.Key) + "=" + WWW.EscapeURL(field.Value) + "&";
 				}
 			}
-			www = new WWW(url);
+			Dictionary<string, string> getHeaders = headers != null ? headers : new Dictionary<string, string>();
+			if(AuthManager.Instance.IsSignedIn())
+				getHeaders[HEADER_AUTH_KEY] = DataManager.Instance.savedData.user.authId;
+			www = new WWW(url, null, getHeaders);
 		}
 		
 		while (!www.isDone)

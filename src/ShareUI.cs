@@ -19,8 +19,8 @@ public class ShareUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the close and Facebook cases act; the other cases set locals that are not read
-    /// afterwards.
+    /// Facebook shares through its SDK; WhatsApp, Twitter, e-mail and SMS share the shown link as an
+    /// Android share intent.
     /// </summary>
     public void OnButtonClick(string type)
     {        
@@ -64,6 +64,10 @@ public class ShareUI : MonoBehaviour {
             default:
                 break;
         }
+        if (package != null || isMail || isMessage)
+        {
+            MineTo.NativeShare.Share("BTC Starmaker", linkText.text, package, isMail, isMessage);
+        }
     }
 
     /// <summary>
@@ -73,11 +77,11 @@ public class ShareUI : MonoBehaviour {
     {
         Debug.Log("share data "+publicUrl);
         linkText.text = publicUrl;
+        link = publicUrl;
     }
 
     public void ShareVideo()
     {
-        // Shares the link field, which Init does not set.
         NatShareU.NatShare.Share(link, null);
     }
 }

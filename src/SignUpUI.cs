@@ -64,7 +64,7 @@ public class SignUpUI : MonoBehaviour {
 
     public void OnCountryCodeClick () {
         Debug.Log ("OnCountryCodeClick ");
-        selectionList.ShowSelectionList (Constants.COUNTRY_CODES, OnCountryCodeEnter);
+        selectionList.ShowSelectionList (Constants.COUNTRY_CODES, OnCountryCodeEnter, true);
     }
 
     private void OnCountryCodeEnter (string code) {

@@ -61,6 +61,7 @@ public class VideoManager : MonoBehaviour
     private void VideoReady()
     {
         myMediaPlayer.Play();
+        PlayAudioClip();
         UIManager.Instance.HideLoader(2);
     }
 
