@@ -1,5 +1,5 @@
 // The player: builds the scene, runs the frames in real time (about 30 a second) and hands each line
-// of standard input to the app as a command. Usage: Player [persistent data folder]
+// of standard input to the app as a command, one a frame. Usage: Player [persistent data folder]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -60,7 +60,7 @@ public static class Player
         {
             double frameStart = clock.Elapsed.TotalSeconds;
             Engine.Frame(FrameTime);
-            while (clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out string line))
+            if (clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out string line))
             {
                 Console.WriteLine("> " + line);
                 var words = Commands.Split(line);

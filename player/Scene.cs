@@ -257,7 +257,7 @@ public static class Scene
         signUp.selectionList = countries.AddComponent<CountryListManager>();
         signUp.selectionList.contentParent = Obj("CountryContent", countries).transform;
         GameObject row = Obj("CountryRow", signUp.selectionList.contentParent.gameObject, false);
-        Btn("CountryRowButton", row, signUp.selectionList, "onItemClick", row.transform);
+        row.AddComponent<Button>().onClick.AddPersistentListener(signUp.selectionList, "onItemClick", row.transform);
         Label("CountryRowText", row);
         signUp.selectionList.objref = row;
         Btn("CountryListClose", countries, signUp.selectionList, "onClose");

@@ -135,9 +135,16 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 
+        /// <summary>Without includeInactive, only objects active themselves and below active ones, from this one down.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            return Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+            var found = new List<T>();
+            if (includeInactive || active)
+            {
+                found.AddRange(components.OfType<T>());
+                foreach (Transform child in transform) found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+            }
+            return found.ToArray();
         }
     }
 
