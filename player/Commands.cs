@@ -134,7 +134,8 @@ public static class Commands
         }
         Tracker tracker = Tracker.Instance;
         var onFace = tracker.masks.Concat(tracker.meshMasks).Where(m => m != null && m.transform.localPosition != FilterEffectsController.DEFAULT_FILTER_LOCATION);
-        s.AppendLine("camera: " + (tracker.cameraView.activeInHierarchy ? tracker.TexWidth + "x" + tracker.TexHeight : "off")
+        var camera = (WebCamTexture)typeof(Tracker).GetField("webCam", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tracker);
+        s.AppendLine("camera: " + (tracker.cameraView.activeInHierarchy ? camera.deviceName + " " + tracker.TexWidth + "x" + tracker.TexHeight : "off")
             + ", on the face: " + string.Join(", ", onFace.Select(m => m.name + " (" + m.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("effect")) + " particles)")));
         AudioSource song = MusicManager.Instance.GetComponent<AudioSource>();
         if (song != null && song.clip != null)
