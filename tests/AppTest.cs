@@ -68,7 +68,8 @@ public abstract class AppTest : IDisposable
         return answer;
     }
 
-    protected static GameObject Find(string name, int n = 1) { return Commands.Find(name, n, true); }
+    /// <summary>An active object of that name, else an inactive one.</summary>
+    protected static GameObject Find(string name) { return Commands.Find(name) ?? Commands.Find(name, 1, true); }
     protected static T Get<T>(string name) { return Find(name).GetComponent<T>(); }
     protected static string Text(string name) { return Get<Text>(name).text; }
     protected static bool Shown(string name) { return Commands.Find(name) != null; }
