@@ -201,8 +201,9 @@ public static class Scene
         cellObject.AddComponent<Image>();
         VideoSharingCell cell = cellObject.AddComponent<VideoSharingCell>();
         cellObject.AddComponent<Button>().onClick.AddPersistentListener(cell, "onCellClick");
-        cellObject.AddComponent<NetworkTransferIndicator>().target = Obj("Progress", cellObject).AddComponent<Image>();
-        cellObject.GetComponent<NetworkTransferIndicator>().target.fillAmount = 0;
+        Image progress = Obj("Progress", cellObject).AddComponent<Image>();
+        progress.fillAmount = 0;
+        cellObject.AddComponent<NetworkTransferIndicator>().target = progress;
         cell.title = Label("Title", cellObject);
         cell.thumbnail = Obj("Thumbnail", cellObject).AddComponent<RawImage>();
         cell.shareButton = Btn("ShareButton", cellObject, cell, "onShareBtnClick").gameObject;
@@ -231,9 +232,9 @@ public static class Scene
         login.errorMsg = Label("LoginError", ui.loginUI);
         login.passwordShow = Blank("password_show");
         login.passwordHide = Blank("password_hide");
-        foreach (string item in new[] { "login", "fb", "g+", "create", "forgot", "close", "eye" })
+        foreach (string item in new[] { "login", "fb", "g+", "create", "forgot", "close" })
             Btn("Login_" + item, ui.loginUI, login, "OnButtonClick", item);
-        login.passwordContainer = ui.loginUI.transform.GetChild(ui.loginUI.transform.childCount - 1).GetComponent<Image>();
+        login.passwordContainer = Btn("Login_eye", ui.loginUI, login, "OnButtonClick", "eye").GetComponent<Image>();
 
         // sign-up, with the country list
         ui.signUpUI = Obj("SignUp", canvas, false);

@@ -40,9 +40,7 @@ public class AccountTests : AppTest
     public void LoginChecksItsFieldsAndSignsInOnlyWithTheRightPassword()
     {
         Start();
-        string email = NewEmail();
-        AuthManager.Instance.Register("Bea", email, "secret", null);
-        Until(() => AuthManager.Instance.IsSignedIn());
+        string email = SignIn("Bea");
         AuthManager.Instance.LogOut();
 
         Do("tap MenuButton", "tap Menu_login", "tap Login_login");
@@ -69,9 +67,7 @@ public class AccountTests : AppTest
     public void ForgotPasswordChecksTheEmailAndAsksTheBackend()
     {
         Start();
-        string email = NewEmail();
-        AuthManager.Instance.Register("Cy", email, "secret", null);
-        Until(() => AuthManager.Instance.IsSignedIn());
+        string email = SignIn("Cy");
         Do("tap MenuButton", "tap Menu_login", "tap Yes", "tap Menu_login", "tap Login_forgot", "tap ForgotSubmit");
         Assert.Equal("Invalid email", Text("ForgotError"));
         Assert.True(Red("ForgotEmail"));

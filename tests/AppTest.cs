@@ -77,10 +77,13 @@ public abstract class AppTest : IDisposable
 
     protected static string NewEmail() { return Guid.NewGuid().ToString("N") + "@example.com"; }
 
-    protected static void SignIn(string name = "Ann")
+    /// <summary>Registers a new account (password "secret"), which signs it in; returns its e-mail.</summary>
+    protected static string SignIn(string name = "Ann")
     {
-        AuthManager.Instance.Register(name, NewEmail(), "secret", null);
+        string email = NewEmail();
+        AuthManager.Instance.Register(name, email, "secret", null);
         Until(() => AuthManager.Instance.IsSignedIn());
+        return email;
     }
 
     /// <summary>A clip as the recorder leaves it (2 s long, "One Song"), with its thumbnail.</summary>

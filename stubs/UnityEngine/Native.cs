@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>Real HTTP: GET, or POST when there is data; yields until done.</summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task task;
@@ -70,7 +70,6 @@ namespace UnityEngine
 
         public void LoadImageIntoTexture(Texture2D texture) { texture.LoadImage(bytes); }
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-        public void Dispose() { }
     }
 
     /// <summary>URL-encoded form data, or multipart data once binary data is added.</summary>
@@ -121,7 +120,7 @@ namespace UnityEngine
     /// Hook (object, member, arguments, result type) when it is set; otherwise a new object for object
     /// results and default values for the rest.
     /// </summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static Func<AndroidJavaObject, string, object[], Type, object> Hook;
         public readonly string className;
@@ -146,7 +145,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { return (T)Native(methodName, args, typeof(T)); }
         public T CallStatic<T>(string methodName, params object[] args) { return (T)Native(methodName, args, typeof(T)); }
         public T GetStatic<T>(string fieldName) { return (T)Native(fieldName, new object[0], typeof(T)); }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -164,11 +164,12 @@ namespace UnityEngine
                 crc ^= b;
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
             }
-            crc ^= 0xFFFFFFFF;
-            foreach (uint v in new[] { (uint)data.Length }) s.Write(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v });
+            s.Write(BigEndian((uint)data.Length));
             s.Write(body);
-            s.Write(new[] { (byte)(crc >> 24), (byte)(crc >> 16), (byte)(crc >> 8), (byte)crc });
+            s.Write(BigEndian(crc ^ 0xFFFFFFFF));
         }
+
+        static byte[] BigEndian(uint v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
     }
 
     public class RenderTexture : Texture { }
