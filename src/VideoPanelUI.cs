@@ -151,6 +151,7 @@ public class VideoPanelUI : MonoBehaviour {
 			GameObject o = (GameObject)Object.Instantiate(videoToSharePrefab);
 			VideoSharingCell cell = o.GetComponent<VideoSharingCell>();
 			cell.initWithData(data);
+			o.GetComponentInChildren<SharingVideo>().sharedLink = data.localPath;
 			cell.myParent = this;
 			o.transform.SetParent(scrollViewContentRef.transform, false);
 			o.transform.localScale = Vector3.one;

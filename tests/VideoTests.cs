@@ -114,6 +114,9 @@ public class VideoTests : AppTest
     public void ShareSendsTheLinkAsAnIntentToFacebookOrToTheShareSheet()
     {
         Start();
+        VideoData clip = AddClip();
+        Do("tap MenuButton", "tap Menu_myvideos", "tap NativeShareButton");
+        Assert.Contains("[share sheet] " + clip.localPath, output.ToString());
         UIManager.Instance.showVideoSharingScreen(new VideoData { sharelableLink = "http://127.0.0.1/v/1.mp4" });
         Do("tap Share_whatsapp");
         string shared = output.ToString();
