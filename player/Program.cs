@@ -12,14 +12,11 @@ public static class Player
 {
     public const float FrameTime = 1f / 30f;
 
-    /// <summary>Runs frames for the given seconds of game time, in real time or as fast as they go.</summary>
-    public static void Run(float seconds, bool realTime = false)
+    /// <summary>Runs frames for the given seconds of game time, as fast as they go.</summary>
+    public static void Run(float seconds)
     {
         for (float t = 0; t < seconds - 0.0001f; t += FrameTime)
-        {
             Engine.Frame(FrameTime);
-            if (realTime) Thread.Sleep((int)(FrameTime * 1000));
-        }
     }
 
     /// <summary>Answers the native side's calls that the app reads: string constants by their names.</summary>

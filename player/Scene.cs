@@ -40,18 +40,13 @@ public static class Scene
         return t;
     }
 
-    static T Btn<T>(string name, GameObject parent, Object target, string method, object argument = null) where T : Button
+    static Button Btn(string name, GameObject parent, Object target, string method, object argument = null)
     {
         GameObject g = Obj(name, parent);
         g.AddComponent<Image>();
-        T button = g.AddComponent<T>();
+        Button button = g.AddComponent<Button>();
         button.onClick.AddPersistentListener(target, method, argument);
         return button;
-    }
-
-    static Button Btn(string name, GameObject parent, Object target, string method, object argument = null)
-    {
-        return Btn<Button>(name, parent, target, method, argument);
     }
 
     static Image Field(string name, GameObject parent, Object target, string method)

@@ -70,7 +70,6 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData)
         {
             string[] account = Account;
-            var data = new Dictionary<string, object>();
             if (!IsLoggedIn || account == null)
                 callback(new Result { Error = "Not logged in" });
             else if (query.StartsWith("/me/picture"))
