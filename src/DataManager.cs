@@ -94,10 +94,11 @@ public class DataManager : MonoBehaviour
 
 	/// <summary>
 	/// start counts back from the newest clip and the result is newest first. With 10 clips, start
-	/// 2 and count 3 it returns items 7, 6, 5. A start larger than the list size throws.
+	/// 2 and count 3 it returns items 7, 6, 5; near the oldest clip the page is shorter. A start
+	/// larger than the list size throws.
 	/// </summary>
 	public List<VideoData> GetMyVideos(int start,int count){
-		count = Mathf.Min (count, savedData.savedVideos.Count);
+		count = Mathf.Min (count, savedData.savedVideos.Count - start);
 		start = savedData.savedVideos.Count - start;
 		List<VideoData> data = savedData.savedVideos.GetRange (start-count, count);
 		data.Reverse ();
@@ -203,7 +204,7 @@ public class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Indicator is dereferenced here without the null check UploadProgress uses.
+	/// The indicator is told only when a cell is showing the clip, as in UploadProgress.
 	/// </summary>
 	private void UploadComplete(CloudFileData response){
 		isUploading = false;
@@ -211,7 +212,9 @@ public class DataManager : MonoBehaviour
 		currentUpload.ChangeUploadState(FileState.Default);
 		currentUpload.cloudPath = response.videoUrl;
 		currentUpload.sharelableLink = response.sharableUrl;
-		currentUpload.Indicator.Done ();
+		if (currentUpload.Indicator != null) {
+			currentUpload.Indicator.Done ();
+		}
 		this.SaveLocalData ();
 		UIManager.Instance.HideLoader ();
 	}

@@ -103,13 +103,15 @@ public class FacebookManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Profile name and email are fetched first, then the picture URL; a picture failure still
-	/// returns the user without dpCloudPath.
+	/// Profile name and email are fetched first, then the picture URL; a failure of either still
+	/// returns the user, without the fields it could not get.
 	/// </summary>
 	public void fetchFBProfile(System.Action<UserInfo> callBack){
 		FB.API ("/me?fields=name,email", HttpMethod.GET, (IGraphResult result) => {
 			UserInfo user = new UserInfo();
-			fetchProfileCallback(result,user);
+			if(!checkError(result)){
+				fetchProfileCallback(result,user);
+			}
 			FB.API("/me/picture?redirect=false",HttpMethod.GET,(IGraphResult pResult)=>{
 				if(checkError(pResult))
 				{
@@ -129,8 +131,8 @@ public class FacebookManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Throws if the response lacks name, email or id, for example when email permission was
-	/// declined.
+	/// A field the response lacks, for example the email when its permission was declined, stays
+	/// null.
 	/// </summary>
 	private void fetchProfileCallback(IGraphResult result,UserInfo user){		
 		IDictionary dict = (Dictionary < string, object >)result.ResultDictionary;
@@ -139,9 +141,9 @@ public class FacebookManager : MonoBehaviour {
 		foreach (string key in dict.Keys) {
 			Debug.Log ( "key "+ key +" value "+ dict[key]); 
 		}
-		user.displayName = dict["name"].ToString();
-		user.email = dict["email"].ToString();
-		user.authId = dict ["id"].ToString ();
+		user.displayName = dict["name"] as string;
+		user.email = dict["email"] as string;
+		user.authId = dict ["id"] as string;
 	}
 
 

@@ -12,6 +12,9 @@ public class IMG2Sprite {
 		Sprite newSprite = new Sprite();
 		
 		Texture2D spriteTexture = LoadTexture(FilePath, texture);
+		if (spriteTexture == null) {
+			return null;
+		}
 
 		newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0), PixelsPerUnit);
 		
@@ -31,7 +34,7 @@ public class IMG2Sprite {
 			return Tex2D;
 		}
 		Debug.LogError("could not load texture " + FilePath);
-		// Callers must check for null; LoadNewSprite does not and would throw on a missing file.
+		// Callers must check for null; LoadNewSprite then returns null as well.
 		return null; // Return null if load failed
 	}
 

@@ -198,6 +198,8 @@ public class RecordManager : MonoBehaviour
     public void ToggleRecording(bool discard)
     {
         Debug.Log("Ok I am here now");
+        // A stop before the song ends cancels the timed stop, so the clip is kept once.
+        CancelInvoke("ToggleRecording");
         UIManager.Instance.toggleMainUI(true, gameObject);
         ReplayCam.instance.StopRecording();
 

@@ -54,8 +54,8 @@ public class SelectionList : MonoBehaviour {
 
     void OnGUI()
     {
-        // Draws refData, not the filtered data list; index is -1 in any frame with no click.
-        int index = ButtonScroll(refData);
+        // Draws the filtered data list; index is -1 in any frame with no click.
+        int index = ButtonScroll(data.ToArray());
         Debug.Log(index);
     }
 
@@ -63,8 +63,8 @@ public class SelectionList : MonoBehaviour {
     {
         int index = -1;
 
-        // The content height is fixed at 9999, so about 47 rows of 210 pixels fit in it.
-        scrollPosition = GUI.BeginScrollView(new Rect(Screen.width / 2, 0, 500, Screen.height), scrollPosition, new Rect(0, 0, 600, 9999));
+        // The content is as high as its rows, so every row can be scrolled to.
+        scrollPosition = GUI.BeginScrollView(new Rect(Screen.width / 2, 0, 500, Screen.height), scrollPosition, new Rect(0, 0, 600, margin * data.Length));
 
         for (int i = 0; i < data.Length; i++)
         {

@@ -371,7 +371,7 @@ public class ServerConnector : MonoBehaviour
 		WWW www = null;
 
 
-		bool exis = File.Exists(filePath);
+		bool exis = File.Exists(filePath) && File.Exists(imgFilePath);
 		if (exis)
 		{
 
@@ -405,7 +405,10 @@ public class ServerConnector : MonoBehaviour
 		else
 		{
 
-			Debug.LogError("sorry file does not exists at "+filePath);
+			Debug.LogError("sorry file does not exists at "+filePath+" or "+imgFilePath);
+			UIManager.Instance.ShowOKPopUp("Error", "File not found", null);
+			if (errBack != null) 
+				errBack("File not found");
 
 			yield return null;
 		}

@@ -97,11 +97,12 @@ public class SideMenuUI : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
 
-        // The texture is kept only when one is returned; on failure the earlier picture stays.
-        if (www.texture != null)
+        // The texture is kept only when the download succeeds; on failure the earlier picture stays.
+        if (string.IsNullOrEmpty(www.error))
         {
             image.texture = www.texture;
         }
+        www.Dispose();
     }
 
 }

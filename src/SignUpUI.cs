@@ -69,9 +69,9 @@ public class SignUpUI : MonoBehaviour {
 
     private void OnCountryCodeEnter (string code) {
         countryCodePlaceholder.text = string.Empty;
-        // Keeps what follows the first space, without parentheses: "AB (+12)" shows "+12". The
-        // code must contain a space.
-        countryCodeText.text = code.Split (" ".ToCharArray (), 2) [1].Replace ("(", string.Empty).Replace (")", string.Empty);
+        // Keeps what follows the first space, without parentheses: "AB (+12)" shows "+12". A code
+        // without a space is kept whole.
+        countryCodeText.text = code.Substring (code.IndexOf (' ') + 1).Replace ("(", string.Empty).Replace (")", string.Empty);
         // The full list entry is stored, not the shortened display text.
         countryCode = code;
         Debug.Log ("code " + code + " " + countryCode);
@@ -113,6 +113,7 @@ public class SignUpUI : MonoBehaviour {
         errorMsg.gameObject.SetActive (false);
         ValidBox (emailBox, false);
         ValidBox (passwordBox, false);
+        ValidBox (confirmpasswordBox, false);
         ValidBox (nameBox, false);
         ValidBox (countryCodeBox, false);
         ValidBox (contactBox, false);
@@ -121,8 +122,9 @@ public class SignUpUI : MonoBehaviour {
         Image img = null;
         error = "Please enter valid ";
 
-        // Only the first missing field is reported, in the order name, e-mail, password.
-        // Confirmation, country code and contact are not required.
+        // Only the first missing field is reported, in the order name, e-mail, password; then a
+        // confirmation that differs from the password. Confirmation, country code and contact are
+        // not required.
         if (string.IsNullOrEmpty (name)) {
             img = nameBox;
             error += "name";
@@ -132,6 +134,9 @@ public class SignUpUI : MonoBehaviour {
         } else if (string.IsNullOrEmpty (password)) {
             img = passwordBox;
             error += "password";
+        } else if (!string.IsNullOrEmpty (confirmpassword) && !confirmpassword.Equals (password)) {
+            img = confirmpasswordBox;
+            error += "confirm password";
         } else {
             return true;
         }

@@ -247,17 +247,18 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Static so that any MonoBehaviour can host the coroutine; the image keeps its texture if the
-    /// download returns none.
+    /// download fails.
     /// </summary>
     static IEnumerator downloadImage(RawImage image, string url)
     {
         WWW www = new WWW(url);
         yield return www;
 
-        if (www.texture != null)
+        if (string.IsNullOrEmpty(www.error))
         {
             image.texture = www.texture;
         }
+        www.Dispose();
     }
 
     public void UpdateUserInfo(UserInfo data)

@@ -77,9 +77,9 @@ public class VideoPanelUI : MonoBehaviour {
 			topVideoButton.gameObject.GetComponent<Image>().sprite = topSelected;
 			UIManager.Instance.ShowLoader("Fetching videos");
 			// The callback runs later and calls CreateVideoItems again with the fetched list; on
-			// error or null data the loader is only hidden.
+			// error, null data or another tab selected meanwhile the loader is only hidden.
 			ServerConnector.Instance.GetTopVideos(delegate(List<CloudFileData> data) {
-				if (data != null) {
+				if (data != null && selectedTab.Equals("top")) {
 					List<VideoData> topVideos = new List<VideoData>();
 					for (int counter = 0; counter < data.Count; counter ++) {
 						VideoData video = new VideoData();

@@ -23,7 +23,9 @@ public class VideoPreviewUI : MonoBehaviour
 
 	void OnGUI()
 	{
-		counter += Time.deltaTime;
+		// OnGUI runs for several events a frame; time is counted once, at the repaint.
+		if (Event.current.type == EventType.Repaint)
+			counter += Time.deltaTime;
 		GUIStyle myButtonStyle = new GUIStyle();
 		style.fontSize = 90;
 		// A full-screen transparent button catches taps anywhere on the preview.

@@ -59,7 +59,7 @@ public class VideoSharingCell : MonoBehaviour
 			} else {
 				Debug.LogError("unable to delete " + myData);
 			}
-			if(myParent != null){
+			if(success && myParent != null){
 				myParent.ChildItemDeleted();
 			}
 		}
@@ -126,6 +126,9 @@ public class VideoSharingCell : MonoBehaviour
 					deleteButton.SetActive(true);
 				}
 			}else{
+				if(shareButton != null){
+					shareButton.SetActive(false);
+				}
 				if(deleteButton != null){
 					deleteButton.SetActive(false);
 				}
@@ -195,8 +198,9 @@ public class VideoSharingCell : MonoBehaviour
 		yield return waitOne;
 		WWW www = new WWW(url);
 		yield return www;		
-		if(www.texture != null)
+		if(string.IsNullOrEmpty(www.error))
 			image.texture = www.texture;
+		www.Dispose();
 	}
 	
 	IEnumerator loadThumbnail(string path, Image dest, Vector2 specs)

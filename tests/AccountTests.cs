@@ -23,12 +23,19 @@ public class AccountTests : AppTest
         Do("type SignUpEmail " + email, "tap SignUpSubmit");
         Assert.Equal("Please enter valid password", Text("SignUpError"));
 
+        var typed = new GameObject("TypedCode").AddComponent<InputField>();
+        typed.text = "+44";
+        Get<SignUpUI>("SignUp").OnCountryCodeEnter(typed);
+        Assert.Equal("+44", Text("CountryCodeText"));
         Do("tap CountryCode", "tap \"IN (+91)\"");
         Assert.Equal("+91", Text("CountryCodeText"));
         Assert.Equal("IN (+91)", typeof(SignUpUI).GetField("countryCode", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Get<SignUpUI>("SignUp")));
         Assert.False(Shown("CountryList"));
 
-        Do("type SignUpPassword secret", "tap SignUpSubmit");
+        Do("type SignUpPassword secret", "type SignUpConfirm secrte", "tap SignUpSubmit");
+        Assert.Equal("Please enter valid confirm password", Text("SignUpError"));
+        Assert.True(Red("SignUpConfirm"));
+        Do("type SignUpConfirm secret", "tap SignUpSubmit");
         Until(() => Shown("Popup"));
         Assert.Equal("Account created successfully.", Text("PopupBody"));
         Assert.False(Shown("SignUp"));
@@ -89,6 +96,13 @@ public class AccountTests : AppTest
         Do("tap MenuButton", "tap Menu_login", "tap Login_fb");
         Assert.True(Shown("Login"));
         Assert.False(AuthManager.Instance.IsSignedIn());
+
+        Environment.SetEnvironmentVariable("FACEBOOK_ACCOUNT", "fb-2;No Mail");
+        Do("tap Login_fb");
+        Until(() => Shown("Popup"));
+        Assert.Equal("Request param error (Generic)", Text("PopupBody"));
+        Assert.False(AuthManager.Instance.IsSignedIn());
+        Do("tap Yes");
 
         string email = NewEmail();
         Environment.SetEnvironmentVariable("FACEBOOK_ACCOUNT", "fb-1;Fay Book;" + email + ";" + Backend + "files/fay.png");

@@ -31,6 +31,8 @@ public class BackendTests : AppTest
         CloudFileData sent = Ask<CloudFileData>((ok, fail) => server.UploadFile(clip.localPath, clip.ThumbNailAbsolutePath, clip.title, clip.audioName, ok, fail, null));
         Assert.Equal("Mine - One Song", sent.name);
         Assert.Equal("One_Song", sent.audioName);
+        Assert.Null(Ask<CloudFileData>((ok, fail) => server.UploadFile(clip.localPath + ".gone", clip.ThumbNailAbsolutePath, clip.title, clip.audioName, ok, fail, null)));
+        Assert.Equal("File not found", error);
         Assert.Equal(new[] { sent.videoId }, Ask<List<CloudFileData>>(server.GetUserVideos).Select(v => v.videoId));
         Assert.Equal(sent.videoId, Ask<List<CloudFileData>>(server.GetTopVideos).First().videoId);
         Assert.Equal(sent.videoUrl, Ask<CloudFileData>((ok, fail) => server.GetVideoById(sent.videoId + "", ok, fail)).videoUrl);

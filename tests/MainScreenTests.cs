@@ -137,6 +137,9 @@ public class MainScreenTests : AppTest
         Assert.All(search.data, code => Assert.Contains("(+4", code));
         search.FilterData("GB (");
         Assert.Equal(new[] { "GB (+44)" }, search.data);
+        Frames(0.1f);
+        Assert.Contains("GB (+44)", GUI.lastFrameLabels);
+        Assert.DoesNotContain("IN (+91)", GUI.lastFrameLabels);
     }
 
     [Fact]

@@ -43,6 +43,12 @@ public class VideoTests : AppTest
         Assert.Equal("Glasses - One Song", clip.title);
         Assert.Equal(ReplayCam.instance.outputVideo, clip.localPath);
         Assert.True(File.Exists(clip.ThumbNailAbsolutePath));
+
+        Do("tap RecordButton");
+        Frames(4.2f);
+        Do("send RecordManager ToggleRecording");
+        Frames(7);
+        Assert.Equal(2, Clips.Length);
     }
 
     [Fact]
@@ -59,6 +65,8 @@ public class VideoTests : AppTest
         Assert.Equal(Enumerable.Range(1, 10).Reverse().Select(i => "Mask" + i + " - One Song"), Titles);
         Assert.False(Shown("VideoMessage"));
         Assert.Equal(135, Get<RawImage>("Thumbnail").texture.width);
+        Assert.Equal(new[] { "Mask1 - One Song", "Mask0 - One Song" }, DataManager.Instance.GetMyVideos(9, 3).Select(v => v.title));
+        Assert.Null(IMG2Sprite.LoadNewSprite(Path.Combine(dataPath, "none.png")));
     }
 
     [Fact]
@@ -111,6 +119,18 @@ public class VideoTests : AppTest
     }
 
     [Fact]
+    public void UploadOfAClipNoCellShowsHidesTheLoaderAndIsSaved()
+    {
+        Start();
+        SignIn();
+        DataManager.Instance.uploadVideo(AddClip());
+        Assert.True(Shown("Loader"));
+        Until(() => !Shown("Loader"));
+        Start(dataPath);
+        Assert.StartsWith(Backend + "files/videos/", Clips.Single().sharelableLink);
+    }
+
+    [Fact]
     public void ShareSendsTheLinkAsAnIntentToFacebookOrToTheShareSheet()
     {
         Start();
@@ -124,7 +144,7 @@ public class VideoTests : AppTest
         Assert.Contains("android.content.Intent.setPackage(com.whatsapp)", shared);
         Assert.Contains("currentActivity.startActivity(android.content.Intent.createChooser)", shared);
         Do("tap Share_email");
-        Assert.Contains("android.net.Uri.parse(mailto:?subject=BTC%20Starmaker&body=BTC%20Starmaker%0Ahttp://127.0.0.1/v/1.mp4)", output.ToString());
+        Assert.Contains("android.net.Uri.parse(mailto:?subject=BTC%20Starmaker&body=BTC%20Starmaker%0Ahttp%3A%2F%2F127.0.0.1%2Fv%2F1.mp4)", output.ToString());
         Do("tap ShareVideo", "tap Share_fb");
         Assert.Contains("[share sheet] http://127.0.0.1/v/1.mp4", output.ToString());
         Assert.Contains("[facebook] share link http://127.0.0.1/v/1.mp4", output.ToString());

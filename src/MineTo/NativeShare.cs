@@ -27,7 +27,7 @@ namespace MineTo
 			
 			if(isSMS){
 				intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SENDTO"));
-				var uriString = "smsto:?subject=" + Uri.EscapeUriString(title) + "&body=" + Uri.EscapeUriString(m);
+				var uriString = "smsto:?subject=" + Uri.EscapeDataString(title) + "&body=" + Uri.EscapeDataString(m);
 				intentObject.Call<AndroidJavaObject>("setData", new AndroidJavaClass("android.net.Uri").CallStatic<AndroidJavaObject>("parse", uriString));
 			}else if(!isEmail){
 				intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
@@ -35,7 +35,7 @@ namespace MineTo
 				intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 			}else{
 				intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SENDTO"));
-				var uriString = "mailto:?subject=" + Uri.EscapeUriString(title) + "&body=" + Uri.EscapeUriString(m);
+				var uriString = "mailto:?subject=" + Uri.EscapeDataString(title) + "&body=" + Uri.EscapeDataString(m);
 				intentObject.Call<AndroidJavaObject>("setType", "message/rfc822");
 				intentObject.Call<AndroidJavaObject>("setData", new AndroidJavaClass("android.net.Uri").CallStatic<AndroidJavaObject>("parse", uriString));
 			}

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>Real HTTP: GET, or POST when there is data; yields until done.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly Task task;
@@ -70,6 +70,9 @@ namespace UnityEngine
 
         public void LoadImageIntoTexture(Texture2D texture) { texture.LoadImage(bytes); }
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
+
+        /// <summary>The answer is held in managed memory: nothing native to release.</summary>
+        public void Dispose() { }
     }
 
     /// <summary>URL-encoded form data, or multipart data once binary data is added.</summary>
@@ -195,12 +198,21 @@ namespace UnityEngine
         internal static void BeginFrame() { drawing = new List<string>(); }
         internal static void EndFrame() { lastFrameLabels = drawing; }
 
-        internal static void Draw(string text) { drawing.Add(text); }
+        internal static void Draw(string text) { if (!string.IsNullOrEmpty(text)) drawing.Add(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Draw(text); }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
+        public static bool Button(Rect position, string text, GUIStyle style) { Draw(text); return false; }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { Draw(content.text); return false; }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
         public static void EndScrollView() { }
+    }
+
+    /// <summary>The event OnGUI runs for: the stand-in calls OnGUI once a frame, to repaint.</summary>
+    public enum EventType { Repaint }
+
+    public class Event
+    {
+        public static Event current { get; } = new Event();
+        public EventType type { get { return EventType.Repaint; } }
     }
 
     public static class GUILayout

@@ -78,7 +78,12 @@ namespace Facebook.Unity
                 else callback(new Result { RawResult = query, ResultDictionary = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", account[3] } } } } });
             }
             else if (query.StartsWith("/me"))
-                callback(new Result { RawResult = query, ResultDictionary = new Dictionary<string, object> { { "id", account[0] }, { "name", account[1] }, { "email", account[2] } } });
+            {
+                // An account without an e-mail is a user who declined the email permission: the key is left out.
+                var profile = new Dictionary<string, object> { { "id", account[0] }, { "name", account[1] } };
+                if (account.Length > 2 && account[2] != "") profile["email"] = account[2];
+                callback(new Result { RawResult = query, ResultDictionary = profile });
+            }
             else
                 callback(new Result { Error = "Unknown query " + query });
         }
