@@ -62,14 +62,14 @@ public class DataManager : MonoBehaviour
 		}
 	}
 
-	void AddDummyVideo(bool sharebale)
+	void AddDummyVideo(bool shareable)
 	{
 		VideoData newData = new VideoData ();
-		newData.isOnCloud = sharebale;
+		newData.isOnCloud = shareable;
 		newData.uid = "1234";
 		newData.title = "Tiger - One Song";
 		newData.videoDuration = 10;
-		if (sharebale) {
+		if (shareable) {
 			newData.sharelableLink = "dummy share";
 		}
 		newData.audioName = "One_Song.mp3";
@@ -164,7 +164,7 @@ public class DataManager : MonoBehaviour
 		}
 	}
 
-	public bool addNewVideo(string selectedMask,string selectedSong,string songNameId, string thumbnail, string video,Vector2 thumSpecs, RecordData record){
+	public bool addNewVideo(string selectedMask,string selectedSong,string songNameId, string thumbnail, string video,Vector2 thumbSpecs, RecordData record){
 		VideoData newData = new VideoData ();
 		newData.localPath = video;
 		newData.thumbPath = thumbnail;

@@ -18,7 +18,7 @@ public class RecordManager : MonoBehaviour
     public GameObject textSubs;
     public bool startRecording = false;
 
-    private YieldInstruction waitOneSEcond = new WaitForSeconds(0f);
+    private YieldInstruction waitOne = new WaitForSeconds(0f);
 
 
     private RecordData currentRecordingData;
@@ -164,9 +164,9 @@ public class RecordManager : MonoBehaviour
         textSubs.GetComponent<SongsSubtitles>().ActivateNow(MusicManager.Instance.musicID);
     }
 
-    IEnumerator PrepareForRecorind(Action<bool> callBack)
+    IEnumerator PrepareForRecording(Action<bool> callBack)
     {
-        if (ScreenRecorderNative.IsReadyForRecoring())
+        if (ScreenRecorderNative.IsReadyForRecording())
         {
             if (callBack != null)
                 callBack(true);
@@ -176,11 +176,11 @@ public class RecordManager : MonoBehaviour
             ScreenRecorderNative.PrepareForRecording();
             do
             {
-                yield return waitOneSEcond;
+                yield return waitOne;
             } while (ScreenRecorderNative.IsPreparing());
 
             if (callBack != null)
-                callBack(ScreenRecorderNative.IsReadyForRecoring());
+                callBack(ScreenRecorderNative.IsReadyForRecording());
         }
     }
 

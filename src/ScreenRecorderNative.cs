@@ -21,7 +21,7 @@ public class ScreenRecorderNative{
         bool start = androidCameraActivity.Call<bool>("startRecord",Tracker.Instance.ImageHeight,Tracker.Instance.ImageWidth,true,(int) Screen.dpi);
     }
 
-	public static string GetRecrodFilePath(){
+	public static string GetRecordFilePath(){
 
 		return androidCameraActivity.Call<string>("getVideoSavePath");
 		
@@ -49,7 +49,7 @@ public class ScreenRecorderNative{
 
 		if (stop){
 
-			androidCameraActivity.Call("showToast","Video saved at " + GetRecrodFilePath(),true);
+			androidCameraActivity.Call("showToast","Video saved at " + GetRecordFilePath(),true);
 
 		} else {
 
@@ -72,7 +72,7 @@ public class ScreenRecorderNative{
         return androidCameraActivity.Call<bool>("isRecording");
     }
 
-	public static bool IsReadyForRecoring(){
+	public static bool IsReadyForRecording(){
         return androidCameraActivity.Call<bool>("isPreparedForRecording");
 	}
 

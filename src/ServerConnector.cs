@@ -71,8 +71,8 @@ public static class FormUpload
          if (rs.IsCompleted)
         {
 
-            HttpWebRequest sendedrs = (HttpWebRequest)rs.AsyncState;
-            sendedrs.BeginGetResponse(AsyncResponseCallBack, sendedrs);
+            HttpWebRequest sentRequest = (HttpWebRequest)rs.AsyncState;
+            sentRequest.BeginGetResponse(AsyncResponseCallBack, sentRequest);
         }
 
 
@@ -256,7 +256,7 @@ public class UserRequestData
     public string phone;
     public string countryCode;
 
-    public Dictionary<string, string> GetDiction()
+    public Dictionary<string, string> GetDictionary()
     {
         Dictionary<string, string> dict = new Dictionary<string, string>();
 
@@ -371,8 +371,8 @@ public class ServerConnector : MonoBehaviour
 		WWW www = null;
 
 
-		bool exis = File.Exists(filePath) && File.Exists(imgFilePath);
-		if (exis)
+		bool exists = File.Exists(filePath) && File.Exists(imgFilePath);
+		if (exists)
 		{
 
             byte[] fileData = File.ReadAllBytes(filePath);
@@ -535,17 +535,17 @@ public class ServerConnector : MonoBehaviour
 	
 	public bool UserSignIn(UserRequestData data, Action<CloudUserData> callBack, Action<string> errBack)
 	{
-		return ServerRequest<CloudUserData>(LOGIN_URL, data.GetDiction(), null, false, callBack, errBack);
+		return ServerRequest<CloudUserData>(LOGIN_URL, data.GetDictionary(), null, false, callBack, errBack);
 	}
 	
 	public bool UserSignInByEmail(UserRequestData data, Action<CloudUserData> callBack, Action<string> errBack)
 	{
-		return ServerRequest<CloudUserData>(LOGIN_BY_EMAIL_URL, data.GetDiction(), null, false, callBack, errBack);
+		return ServerRequest<CloudUserData>(LOGIN_BY_EMAIL_URL, data.GetDictionary(), null, false, callBack, errBack);
 	}
 	
 	public bool UserRegisterIn(UserRequestData data, Action<CloudUserData> callBack, Action<string> errBack)
 	{
-		bool started = ServerRequest<CloudUserData>(SIGNUP_BY_EMAIL_URL, data.GetDiction(), null, false, callBack, errBack);
+		bool started = ServerRequest<CloudUserData>(SIGNUP_BY_EMAIL_URL, data.GetDictionary(), null, false, callBack, errBack);
 		Debug.Log(started);
 		return started;
 	}

@@ -17,14 +17,14 @@ public class VideoController : MonoBehaviour
         if (Tracker != null)
         {
             float scaleY = (float)Tracker.TexHeight / (float)Tracker.ImageHeight;
-            float hight = 100;
+            float height = 100;
             float aspectTexture = (float)Tracker.TexWidth / (float)Tracker.TexHeight;
             float offsetScale = (Tracker.TexWidth - Tracker.ImageWidth) / (float)Tracker.TexWidth;
 
             // Negative x mirrors the image. With TexWidth 640, TexHeight 480, ImageWidth 600 and
             // ImageHeight 480, scale is (-133.3, 100) and offset x is 4.17.
-            scale = new Vector3(-hight * scaleY*aspectTexture, hight * scaleY, 1);
-            offset = new Vector3(scaleY * hight * offsetScale * aspectTexture / 2, (hight - scale.y) / 2, 100);
+            scale = new Vector3(-height * scaleY*aspectTexture, height * scaleY, 1);
+            offset = new Vector3(scaleY * height * offsetScale * aspectTexture / 2, (height - scale.y) / 2, 100);
 
             gameObject.transform.localScale = scale;
             gameObject.transform.position = offset;

@@ -93,25 +93,25 @@ public class VideoLoadingManager : MonoBehaviour
 	public void createMaskItems(int count)
 	{
 		int index = 0;
-		// _i stays the index into the full button data, while index counts only the shown items
+		// i stays the index into the full button data, while index counts only the shown items
 		// and drives sibling order and selectIndex.
-		for (int _i = 0; _i<StaticDataManager.Instance.uiVideoButtonData.Length; ++_i) {
+		for (int i = 0; i<StaticDataManager.Instance.uiVideoButtonData.Length; ++i) {
 			//show flag to show or dont show the mask.
-			if (StaticDataManager.Instance.uiVideoButtonData[_i].show) {
+			if (StaticDataManager.Instance.uiVideoButtonData[i].show) {
 				GameObject maskObj = (GameObject)Object.Instantiate(maskRef);
 				maskObj.transform.SetParent(maskRef.transform.parent, false);
 
 				maskObj.transform.localScale = Vector3.one;
 				maskObj.SetActive(true);
 				maskObj.transform.SetSiblingIndex(maskRef.transform.GetSiblingIndex() + index + 1);
-				Debug.Log(StaticDataManager.Instance.uiVideoButtonData[_i].isMeshType);
+				Debug.Log(StaticDataManager.Instance.uiVideoButtonData[i].isMeshType);
 				VideoAddons video = maskObj.GetComponent<VideoAddons>() as VideoAddons;
 				video.isMaskType = true;
-				video.gameObject.name = StaticDataManager.Instance.uiVideoButtonData[_i].displayName;
-				video.isMeshMask = StaticDataManager.Instance.uiVideoButtonData[_i].isMeshType;
-				video.SetDisplayImage(StaticDataManager.Instance.uiVideoButtonData[_i].displayImg);
-				video.displayName = StaticDataManager.Instance.uiVideoButtonData[_i].displayName;
-				video.SetMaskModelIndex(_i);
+				video.gameObject.name = StaticDataManager.Instance.uiVideoButtonData[i].displayName;
+				video.isMeshMask = StaticDataManager.Instance.uiVideoButtonData[i].isMeshType;
+				video.SetDisplayImage(StaticDataManager.Instance.uiVideoButtonData[i].displayImg);
+				video.displayName = StaticDataManager.Instance.uiVideoButtonData[i].displayName;
+				video.SetMaskModelIndex(i);
 				video.SetSelectIndex(index);
 				video.addOnBtn.onClick.AddListener(() => {
 					onSelectingMask(video, video.selectIndex);
@@ -135,23 +135,23 @@ public class VideoLoadingManager : MonoBehaviour
 	
 	public void createSongItems(int count)
 	{
-		// The first five song entries are skipped; list position is _i - 5, e.g. entry 5 becomes
+		// The first five song entries are skipped; list position is i - 5, e.g. entry 5 becomes
 		// song 0.
-		for (int _i = 5; _i<StaticDataManager.Instance.uiSongButtonData.Length; ++_i) {
+		for (int i = 5; i<StaticDataManager.Instance.uiSongButtonData.Length; ++i) {
 			GameObject songObj = (GameObject)Object.Instantiate(songRef);
 			songObj.transform.SetParent(songRef.transform.parent, false);
 			
 			songObj.transform.localScale = Vector3.one;
 			songObj.SetActive(true);
-			songObj.transform.SetSiblingIndex(songRef.transform.GetSiblingIndex() + _i + 1);
+			songObj.transform.SetSiblingIndex(songRef.transform.GetSiblingIndex() + i + 1);
 			
 			VideoAddons video = songObj.GetComponent<VideoAddons>() as VideoAddons;
 			video.isMaskType = false;
-			video.SetDisplayImage(StaticDataManager.Instance.uiSongButtonData[_i].displayImg);	
-			video.SetSong(StaticDataManager.Instance.uiSongButtonData[_i].songItem);
-			video.displayName = StaticDataManager.Instance.uiSongButtonData[_i].displayName;
-			video.nameId = StaticDataManager.Instance.uiSongButtonData[_i].nameId;
-			video.SetMaskModelIndex(_i - 5);
+			video.SetDisplayImage(StaticDataManager.Instance.uiSongButtonData[i].displayImg);	
+			video.SetSong(StaticDataManager.Instance.uiSongButtonData[i].songItem);
+			video.displayName = StaticDataManager.Instance.uiSongButtonData[i].displayName;
+			video.nameId = StaticDataManager.Instance.uiSongButtonData[i].nameId;
+			video.SetMaskModelIndex(i - 5);
 			video.addOnBtn.onClick.AddListener(() => {
 				onSelectingSong(video, video.maskIndex);
 			});
@@ -165,9 +165,9 @@ public class VideoLoadingManager : MonoBehaviour
 	public void onSelectingMask(VideoAddons obj, int index)
 	{
 		Debug.Log("onSelectingMask "+ index);
-		for (int _i = 0; _i<vZone.maskList.Count; ++_i) {
-			if (vZone.maskList[_i] != obj) {
-				vZone.maskList[_i].ToggleSelected(false);
+		for (int i = 0; i<vZone.maskList.Count; ++i) {
+			if (vZone.maskList[i] != obj) {
+				vZone.maskList[i].ToggleSelected(false);
 			}
 		}
 		
@@ -192,9 +192,9 @@ public class VideoLoadingManager : MonoBehaviour
 	public void onSelectingSong(VideoAddons obj, int index)
 	{
 		Debug.Log("onSelectingSong "+ index);
-		for (int _i = 0; _i<vZone.songList.Count; ++_i) {
-			if (vZone.songList[_i] != obj) {
-				vZone.songList[_i].ToggleSelected(false);
+		for (int i = 0; i<vZone.songList.Count; ++i) {
+			if (vZone.songList[i] != obj) {
+				vZone.songList[i].ToggleSelected(false);
 			}
 		}
 		if ((index < 0 && obj.isSelected == false) || index >= 0) {

@@ -81,16 +81,16 @@ public class VideoPanelUI : MonoBehaviour {
 			ServerConnector.Instance.GetTopVideos(delegate(List<CloudFileData> data) {
 				if (data != null && selectedTab.Equals("top")) {
 					List<VideoData> topVideos = new List<VideoData>();
-					for (int counter = 0; counter < data.Count; counter ++) {
+					for (int i = 0; i < data.Count; i ++) {
 						VideoData video = new VideoData();
-						video.title = data[counter].name;
-						video.cloudPath = data[counter].videoUrl;
-						shareLink = data[counter].videoUrl;
-						video.thumbPath = data[counter].CloudPreviewUrl;
-						video.sharelableLink	= data[counter].sharableUrl;
-						video.uid = data [counter].videoId + "";
-						video.uploadedOn = data[counter].uploadedOn;
-						video.audioName = data[counter].audioName;
+						video.title = data[i].name;
+						video.cloudPath = data[i].videoUrl;
+						shareLink = data[i].videoUrl;
+						video.thumbPath = data[i].CloudPreviewUrl;
+						video.sharelableLink	= data[i].sharableUrl;
+						video.uid = data [i].videoId + "";
+						video.uploadedOn = data[i].uploadedOn;
+						video.audioName = data[i].audioName;
 						video.isOnCloud = true;
 						video.videoType = VideoData.VIDEO_TYPE_TOP_PICK;
 						topVideos.Add(video);						
@@ -115,25 +115,25 @@ public class VideoPanelUI : MonoBehaviour {
 		// the child count.
 		if (videoData != null && videoData.Count > 0) {
 			message.gameObject.SetActive(false);
-			int _tempIndex = 0;
+			int itemIndex = 0;
 			// The first child is reused as well, so sibling index + 1 in CreateVideoItem leaves
 			// room for it.
 			foreach (Transform item in scrollViewContentRef.transform) {
 				item.gameObject.SetActive(true);
 				VideoSharingCell cell = item.gameObject.GetComponent<VideoSharingCell>();
 				Debug.Log(shareLink);
-				cell.gameObject.GetComponentInChildren<SharingVideo>().sharedLink = videoData[_tempIndex].localPath;
+				cell.gameObject.GetComponentInChildren<SharingVideo>().sharedLink = videoData[itemIndex].localPath;
 
-				cell.initWithData(videoData[_tempIndex]);
+				cell.initWithData(videoData[itemIndex]);
 			
-				_tempIndex++;
-				if (_tempIndex >= videoData.Count) {
+				itemIndex++;
+				if (itemIndex >= videoData.Count) {
 					break;
 				}
 			}
-			for (int _i = _tempIndex; _i<videoData.Count; ++_i) {
+			for (int i = itemIndex; i<videoData.Count; ++i) {
 			counter ++;
-			CreateVideoItem(videoData[_i], _i);   
+			CreateVideoItem(videoData[i], i);   
 	
 			}
 		} else {

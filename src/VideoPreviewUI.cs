@@ -11,14 +11,14 @@ public class VideoPreviewUI : MonoBehaviour
 	float py = .659f;
 
 	float counter = 3;
-	private Color whit = new Color(1, 1, 1, 1);
-	private Color fWhit = new Color(1, 1, 1, 0);
+	private Color white = new Color(1, 1, 1, 1);
+	private Color clearWhite = new Color(1, 1, 1, 0);
 	GUIContent content = new GUIContent();
 
 	void Start()
 	{
 		style.contentOffset = new Vector2(Screen.width * 0.15f, Screen.height * 0.75f);
-		style.normal.textColor = whit;
+		style.normal.textColor = white;
 	}
 
 	void OnGUI()
@@ -36,7 +36,7 @@ public class VideoPreviewUI : MonoBehaviour
 		// clear as counter goes from 0 to 3.
 		if (counter > 3)
 			return;
-		UnityEngine.GUI.color = Color.Lerp(whit, fWhit, counter / 3);
+		UnityEngine.GUI.color = Color.Lerp(white, clearWhite, counter / 3);
 		content.text = VideoManager.Instance.myMediaPlayer.IsPlaying ? "Playing" : "Paused";
 		content.image = VideoManager.Instance.myMediaPlayer.IsPlaying ? play : pause;
 		UnityEngine.GUI.skin.label = style;
@@ -55,6 +55,6 @@ public class VideoPreviewUI : MonoBehaviour
 		VideoManager.Instance.ToggleCurrentVideo();
 		// Resetting counter restarts the three-second label fade.
 		counter = 0;
-		style.normal.textColor = whit;
+		style.normal.textColor = white;
 	}
 }

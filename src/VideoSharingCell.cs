@@ -67,7 +67,7 @@ public class VideoSharingCell : MonoBehaviour
 	
 	public void onUploadClick()
 	{
-		if (checkFileExistance()) {
+		if (checkFileExistence()) {
 			DataManager.Instance.uploadVideo(myData);
 		}
 	}
@@ -169,14 +169,14 @@ public class VideoSharingCell : MonoBehaviour
 			}
 
 			Texture2D texture = new Texture2D(2, 2);
-			Texture2D newText = IMG2Sprite.LoadTexture(path, texture);
+			Texture2D loadedTexture = IMG2Sprite.LoadTexture(path, texture);
 
-			if (newText == null) {
+			if (loadedTexture == null) {
 				Debug.LogError("error loading texture from " + path);
 				return 0;
 			}
 
-			destI.texture = newText;
+			destI.texture = loadedTexture;
 
 			if (null == destI.mainTexture) {
 				Debug.LogError("error loading texture from " + path);
@@ -218,7 +218,7 @@ public class VideoSharingCell : MonoBehaviour
 	{
 		if (myData != null) {
 			if (!string.IsNullOrEmpty(myData.localPath)) { 
-				if (checkFileExistance()) {
+				if (checkFileExistence()) {
 					VideoManager.Instance.PlayVideo(myData.localPath, StaticDataManager.Instance.GetClipByNameId(myData.audioName), false,myData.uid);
 				}
 			} else {
@@ -229,7 +229,7 @@ public class VideoSharingCell : MonoBehaviour
 		}
 	}
 	
-	private bool checkFileExistance()
+	private bool checkFileExistence()
 	{
 		//return true if file exists.
 		if (myData != null) {

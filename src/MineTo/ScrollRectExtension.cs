@@ -118,15 +118,15 @@ namespace MineTo
                 // Scale drops with distance from the centre: at dist 300 with displacement 300 it
                 // is 1.2/2 = 0.6, then held at minScale 0.9.
                 dist = (_center.position - _arrayOfElements[i].position).magnitude;
-                float size = Mathf.Max(minScale, maxScale / (1 + (dist / (displacement))));
-                _arrayOfElements[i].sizeDelta = this.size * size;
+                float scale = Mathf.Max(minScale, maxScale / (1 + (dist / (displacement))));
+                _arrayOfElements[i].sizeDelta = size * scale;
 
                 // The nearest item is only looked for after a drag has cleared isSnapping.
                 if ((dist < minDist && !isSnapping))
                 {
                     minDist = dist;
                     startingIndex = i;
-                    currentSize = size;
+                    currentSize = scale;
                 }
             }
 
@@ -157,15 +157,15 @@ namespace MineTo
             scrollRect.StopMovement();
             // Moves a fraction deltaTime*snappingSpeed of the way each frame; at 60 fps and speed
             // 5 that is about 8% of the distance left.
-            Vector2 position1 = Vector2.Lerp(_scrollingPanel.anchoredPosition, position, Time.deltaTime * snappingSpeed);
+            Vector2 newPosition = Vector2.Lerp(_scrollingPanel.anchoredPosition, position, Time.deltaTime * snappingSpeed);
             if (!scrollRect.vertical)
             {
-                position1.y = _scrollingPanel.anchoredPosition.y;
+                newPosition.y = _scrollingPanel.anchoredPosition.y;
             }else if (!scrollRect.horizontal)
             {
-                position1.x = _scrollingPanel.anchoredPosition.x;
+                newPosition.x = _scrollingPanel.anchoredPosition.x;
             }
-            _scrollingPanel.anchoredPosition = position1;
+            _scrollingPanel.anchoredPosition = newPosition;
 
             // onItemScrolled fires once per arrival within 0.5 units, and is armed again once the
             // content moves away.
