@@ -121,8 +121,7 @@ public class FacebookManager : MonoBehaviour {
 					return;
 				}
 				IDictionary dict =  pResult.ResultDictionary["data"] as IDictionary;
-				string processedUrl = dict["url"] as string;
-				user.dpCloudPath = processedUrl;
+				user.dpCloudPath = dict["url"] as string;
 				if(callBack!=null){
 					callBack(user);
 				}

@@ -80,7 +80,7 @@ public class FilterEffectsController : MonoBehaviour {
 
 	IEnumerator ParticleRoutine(GameObject particle){
 		currentParticleCount++;
-		GameObject particleInstance = Instantiate (particle) as GameObject;
+		GameObject particleInstance = Instantiate (particle);
 		particleInstance.transform.parent = transform;
 
 		particleInstance.transform.localPosition = Vector3.zero;

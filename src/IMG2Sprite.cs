@@ -9,16 +9,12 @@ public class IMG2Sprite {
 		
 		Texture2D texture = new Texture2D(2, 2);
 		
-		Sprite newSprite = new Sprite();
-		
 		Texture2D spriteTexture = LoadTexture(FilePath, texture);
 		if (spriteTexture == null) {
 			return null;
 		}
 
-		newSprite = Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0), PixelsPerUnit);
-		
-		return newSprite;
+		return Sprite.Create(spriteTexture, new Rect(0, 0, spriteTexture.width, spriteTexture.height), new Vector2(0, 0), PixelsPerUnit);
 	}
 	
 	public static Texture2D LoadTexture(string FilePath, Texture2D Tex2D) {

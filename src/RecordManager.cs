@@ -57,8 +57,7 @@ public class RecordManager : MonoBehaviour
         {
             if (instance == null)
             {
-                GameObject go = new GameObject("RecordManager");
-                instance = go.AddComponent<RecordManager>();
+                instance = new GameObject("RecordManager").AddComponent<RecordManager>();
             }
             return instance;
         }

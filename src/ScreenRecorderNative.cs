@@ -18,7 +18,7 @@ public class ScreenRecorderNative{
             androidCamClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             androidCameraActivity = androidCamClass.GetStatic<AndroidJavaObject>("currentActivity");
         }
-        bool start = androidCameraActivity.Call<bool>("startRecord",Tracker.Instance.ImageHeight,Tracker.Instance.ImageWidth,true,(int) Screen.dpi);
+        androidCameraActivity.Call<bool>("startRecord",Tracker.Instance.ImageHeight,Tracker.Instance.ImageWidth,true,(int) Screen.dpi);
     }
 
 	public static string GetRecordFilePath(){
@@ -37,8 +37,7 @@ public class ScreenRecorderNative{
             androidCameraActivity = androidCamClass.GetStatic<AndroidJavaObject>("currentActivity");
         }
 
-        bool start = androidCameraActivity.Call<bool>("startRecord", Tracker.Instance.ImageHeight, Tracker.Instance.ImageWidth, false, (int)Screen.dpi);
-        return start;
+        return androidCameraActivity.Call<bool>("startRecord", Tracker.Instance.ImageHeight, Tracker.Instance.ImageWidth, false, (int)Screen.dpi);
     }
 
 	public static void StopRecording(bool discard){

@@ -517,10 +517,9 @@ public class ServerConnector : MonoBehaviour
 	
 	public bool GetVideoById(string videoId, Action<CloudFileData> callBack, Action<string> errBack)
 	{
-		string url = VIDEO_GET_URL;
 		Dictionary<string, string> info = new Dictionary<string, string>();
 		info.Add(VIDEOBYID_FIRST_KEY, videoId);
-		return ServerRequest<CloudFileData>(url, info, null, true, callBack, errBack);
+		return ServerRequest<CloudFileData>(VIDEO_GET_URL, info, null, true, callBack, errBack);
 	}
 	
 	public bool GetUserVideos(Action<List<CloudFileData>> callBack, Action<string> errBack)
@@ -552,10 +551,9 @@ public class ServerConnector : MonoBehaviour
 	
 	public bool PasswordReset(string email, Action<string> callBack, Action<string> errBack)
 	{
-		string url = PASSWORD_RESET_URL;
 		Dictionary<string, string> info = new Dictionary<string, string>();
 		info.Add(EMAIL_KEY, email);
-		return ServerRequest<string>(url, info, null, false, callBack, errBack);
+		return ServerRequest<string>(PASSWORD_RESET_URL, info, null, false, callBack, errBack);
 	}
 	
 	public bool ServerRequest<T>(string url, Dictionary<string, string> fields, Dictionary<string, string> headers, bool

@@ -80,8 +80,7 @@ public class SideMenuUI : MonoBehaviour
         {
             Debug.Log("not a valid dp");
             // Throws if the sprite is missing from Resources.
-            Texture2D result = Resources.Load<Sprite>("masks_icons/mask_12").texture;
-            photo.texture = result;
+            photo.texture = Resources.Load<Sprite>("masks_icons/mask_12").texture;
         }
     }
 

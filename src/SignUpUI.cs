@@ -118,9 +118,8 @@ public class SignUpUI : MonoBehaviour {
         ValidBox (countryCodeBox, false);
         ValidBox (contactBox, false);
 
-        string error = string.Empty;
+        string error = "Please enter valid ";
         Image img = null;
-        error = "Please enter valid ";
 
         // Only the first missing field is reported, in the order name, e-mail, password; then a
         // confirmation that differs from the password. Confirmation, country code and contact are

@@ -61,14 +61,14 @@ public class UIManager : MonoBehaviour
         // currentSlideShow keeps the animator from getting a second SlideIn or SlideOut trigger
         // for a menu already in that state.
         if(!currentSlideShow)
-            sideMenu.GetComponent<Animator>().SetTrigger("SlideIn");
+            sideMenu.GetComponent<Animator>().SetTrigger(GameConstants.slideInTrigger);
         currentSlideShow = true;
     }
 
     public void hideSlideMenu()
     {
         if(currentSlideShow)
-            sideMenu.GetComponent<Animator>().SetTrigger("SlideOut");
+            sideMenu.GetComponent<Animator>().SetTrigger(GameConstants.slideOutTrigger);
         currentSlideShow = false;
     }
 

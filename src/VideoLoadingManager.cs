@@ -98,14 +98,14 @@ public class VideoLoadingManager : MonoBehaviour
 		for (int i = 0; i<StaticDataManager.Instance.uiVideoButtonData.Length; ++i) {
 			//show flag to show or dont show the mask.
 			if (StaticDataManager.Instance.uiVideoButtonData[i].show) {
-				GameObject maskObj = (GameObject)Object.Instantiate(maskRef);
+				GameObject maskObj = Object.Instantiate(maskRef);
 				maskObj.transform.SetParent(maskRef.transform.parent, false);
 
 				maskObj.transform.localScale = Vector3.one;
 				maskObj.SetActive(true);
 				maskObj.transform.SetSiblingIndex(maskRef.transform.GetSiblingIndex() + index + 1);
 				Debug.Log(StaticDataManager.Instance.uiVideoButtonData[i].isMeshType);
-				VideoAddons video = maskObj.GetComponent<VideoAddons>() as VideoAddons;
+				VideoAddons video = maskObj.GetComponent<VideoAddons>();
 				video.isMaskType = true;
 				video.gameObject.name = StaticDataManager.Instance.uiVideoButtonData[i].displayName;
 				video.isMeshMask = StaticDataManager.Instance.uiVideoButtonData[i].isMeshType;
@@ -138,14 +138,14 @@ public class VideoLoadingManager : MonoBehaviour
 		// The first five song entries are skipped; list position is i - 5, e.g. entry 5 becomes
 		// song 0.
 		for (int i = 5; i<StaticDataManager.Instance.uiSongButtonData.Length; ++i) {
-			GameObject songObj = (GameObject)Object.Instantiate(songRef);
+			GameObject songObj = Object.Instantiate(songRef);
 			songObj.transform.SetParent(songRef.transform.parent, false);
 			
 			songObj.transform.localScale = Vector3.one;
 			songObj.SetActive(true);
 			songObj.transform.SetSiblingIndex(songRef.transform.GetSiblingIndex() + i + 1);
 			
-			VideoAddons video = songObj.GetComponent<VideoAddons>() as VideoAddons;
+			VideoAddons video = songObj.GetComponent<VideoAddons>();
 			video.isMaskType = false;
 			video.SetDisplayImage(StaticDataManager.Instance.uiSongButtonData[i].displayImg);	
 			video.SetSong(StaticDataManager.Instance.uiSongButtonData[i].songItem);

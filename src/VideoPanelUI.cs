@@ -148,7 +148,7 @@ public class VideoPanelUI : MonoBehaviour {
 	private void CreateVideoItem(VideoData data, int index)
 	{
 		if (data != null) {
-			GameObject o = (GameObject)Object.Instantiate(videoToSharePrefab);
+			GameObject o = Object.Instantiate(videoToSharePrefab);
 			VideoSharingCell cell = o.GetComponent<VideoSharingCell>();
 			cell.initWithData(data);
 			o.GetComponentInChildren<SharingVideo>().sharedLink = data.localPath;

@@ -52,7 +52,7 @@ public class VideoSharingCell : MonoBehaviour
 	
 	void DeleteConfirm(string ans)
 	{
-		if (ans.Equals("yes")) {
+		if (ans.Equals(PopupUI.YES_CALL_BACK)) {
 			bool success = DataManager.Instance.deleteVideo(myData);
 			if (success) {
 				DestroyImmediate(gameObject);

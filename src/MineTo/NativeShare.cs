@@ -10,14 +10,8 @@ namespace MineTo
 			
 			#if UNITY_ANDROID
 			
-			// Cache the Title for future references
-			var t = title;
-			
-			// As well as the message, just in case
-			var m = string.Empty;
-			
-			
-			m = t + "\n" + text;
+			// The message is the title followed by the text.
+			var message = title + "\n" + text;
 			
 			
 			Debug.Log ("android native sharing");
@@ -27,7 +21,7 @@ namespace MineTo
 			
 			if(isSMS){
 				intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SENDTO"));
-				var uriString = "smsto:?subject=" + Uri.EscapeDataString(title) + "&body=" + Uri.EscapeDataString(m);
+				var uriString = "smsto:?subject=" + Uri.EscapeDataString(title) + "&body=" + Uri.EscapeDataString(message);
 				intentObject.Call<AndroidJavaObject>("setData", new AndroidJavaClass("android.net.Uri").CallStatic<AndroidJavaObject>("parse", uriString));
 			}else if(!isEmail){
 				intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
@@ -35,14 +29,14 @@ namespace MineTo
 				intentObject.Call<AndroidJavaObject>("setType", "text/plain");
 			}else{
 				intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SENDTO"));
-				var uriString = "mailto:?subject=" + Uri.EscapeDataString(title) + "&body=" + Uri.EscapeDataString(m);
+				var uriString = "mailto:?subject=" + Uri.EscapeDataString(title) + "&body=" + Uri.EscapeDataString(message);
 				intentObject.Call<AndroidJavaObject>("setType", "message/rfc822");
 				intentObject.Call<AndroidJavaObject>("setData", new AndroidJavaClass("android.net.Uri").CallStatic<AndroidJavaObject>("parse", uriString));
 			}
 			// Specify the title of the email
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), title);
 			// Put the text of the message
-			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), m);
+			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), message);
 			
 			if(package != null)
 			{
@@ -50,10 +44,10 @@ namespace MineTo
 			}
 			
 			var playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			var jo = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
+			var currentActivity = playerClass.GetStatic<AndroidJavaObject>("currentActivity");
 			var chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "Share Via");
 			
-			jo.Call("startActivity", chooser);
+			currentActivity.Call("startActivity", chooser);
 			
 			#endif
 		}
