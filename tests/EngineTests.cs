@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The engine behaviour that the jobs rest on, through the app's own classes.</summary>
+/// <summary>The engine behaviour that the app rests on, through its own classes.</summary>
 public class EngineTests : AppTest
 {
     [Fact]
